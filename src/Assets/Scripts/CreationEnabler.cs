@@ -1,0 +1,56 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class CreationEnabler : ModBehaviour
+{
+    public GameObject EditorCamera;
+
+    public GameObject PrimaryCanvas;
+
+    public GameObject SecondaryCanvas;
+
+    public AllWayPoints AWP;
+
+    public PreCalculate PreC;
+
+    public GameObject CreationObject;
+
+    private bool TCratorSwitch = false;
+
+    public void CreationSwitch()
+    {
+        TCratorSwitch = !TCratorSwitch;
+    }
+    void Update()
+    {
+        if (TCratorSwitch)
+        {
+            if (CreationObject.GetComponent<TrackCreation>().PreviewBlock != null)
+            {
+                CreationObject.GetComponent<TrackCreation>().PreviewBlock.SetActive(true);
+            }
+            PrimaryCanvas.SetActive(false);
+            SecondaryCanvas.SetActive(true);
+
+            AWP.CanSpawnCar = false;
+            
+            PreC.SpawnedRooms.Clear();
+            PreC.SpawnedRoomIds.Clear();
+
+            EditorCamera.SetActive(true);
+            CreationObject.SetActive(true);
+        }
+        else
+        {
+            if (CreationObject.GetComponent<TrackCreation>().PreviewBlock != null)
+            {
+                CreationObject.GetComponent<TrackCreation>().PreviewBlock.SetActive(false);
+            }
+            PrimaryCanvas.SetActive(true);
+            SecondaryCanvas.SetActive(false);
+
+            EditorCamera.SetActive(false);
+            CreationObject.SetActive(false);
+        }
+    }
+}

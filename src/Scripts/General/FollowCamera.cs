@@ -1,0 +1,10 @@
+using ModTool.Interface;
+using UnityEngine;
+
+public class FollowCamera : ModBehaviour
+{
+    void FixedUpdate()
+    {
+        transform.position = Camera.main.transform.position;
+    }
+}
