@@ -1,3 +1,4 @@
+using ModTool.Interface;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,3 +1,4 @@
+using ModTool.Interface;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
