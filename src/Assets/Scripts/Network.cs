@@ -15,7 +15,7 @@ public class Client : ModBehaviour
     
     public int PublicTimer = 10;
     int port = 7778;
-    string ip = "203.0.113.10";
+    public string ip = "203.0.113.10";
     short messageID = 1000;
     bool ConnectToServer = false;
 
