@@ -63,6 +63,7 @@ public class PreCalculate : ModBehaviour
 	public bool SpawnFromSeedV2 = false;
 	public void CreateFromSeedV2()
     {
+		SeedArray = SeedInput.Split(' ').ToList();
 		CurrSeedArrayIndex = 0;
 		GenerateFromSeed = true;
 		GeneratedSeed = false;
@@ -76,6 +77,7 @@ public class PreCalculate : ModBehaviour
 			Destroy(child.gameObject);
         }
 		FinishBlock = null;
+		StartingRoom.GetComponent<RoomBehavior>().enabled = false;
 		StartingRoom = Instantiate(TrackPieces[0], Vector3.zero, Quaternion.identity) as GameObject;
 		StartingRoom.GetComponent<RoomBehavior>().enabled = false;
 		CurrMaxRooms = SeedArray.Count;
