@@ -84,7 +84,7 @@ public static class Scene
         }
         Object.Instantiate(start.gameObject, Vector3.zero, Quaternion.identity).name = "StartingLine";
 
-        GameObject mainCamera = Place("Main Camera", new Vector3(0, 5, -10));
+        GameObject mainCamera = Place("MainCamera", new Vector3(0, 5, -10));
         mainCamera.tag = "MainCamera";
         mainCamera.AddComponent<Camera>();
         Place("Player_Human", Vector3.zero).AddComponent<MeshRenderer>();
@@ -135,11 +135,11 @@ public static class Scene
         pause.SpawnerCamera = Place("SpawnerCamera", Vector3.zero);
         pause.SpawnerCamera.AddComponent<Camera>();
 
-        // A crossroad: lights as barriers, a car in each lane, a brake trigger in the second lane.
+        // A crossroad: lights as barriers (the crossroad's in the first lane), a car in each lane, a brake trigger in the second lane.
         GameObject crossroad = Place("Crossroad", new Vector3(0, 0, -200));
         TrafficLightSwitcher lights = crossroad.AddComponent<TrafficLightSwitcher>();
-        lights.NormalTrafficLights = new[] { Box("NormalLight", new Vector3(-6, 0, -190), crossroad.transform).transform };
-        lights.CrossRoadTrafficLights = new[] { Box("CrossRoadLight", new Vector3(20, 0, -200), crossroad.transform, 90).transform };
+        lights.NormalTrafficLights = new[] { Box("NormalLight", new Vector3(20, 0, -200), crossroad.transform, 90).transform };
+        lights.CrossRoadTrafficLights = new[] { Box("CrossRoadLight", new Vector3(-6, 0, -190), crossroad.transform).transform };
         CrossRoadCars cars = crossroad.AddComponent<CrossRoadCars>();
         cars.CarsPos = new[] { Box("Car1", new Vector3(-6, 0, -160), crossroad.transform, 180).transform };
         cars.CarsPos2 = new[] { Box("Car2", new Vector3(-2, 0, -170), crossroad.transform, 180).transform };
