@@ -17,7 +17,7 @@ namespace UnityEngine
         static readonly List<Object> ToDestroy = new List<Object>();
         static HashSet<(Collider, Collider)> Touching = new HashSet<(Collider, Collider)>();
         // Work handed over from other threads (network messages), done at the start of the next frame.
-        public static readonly ConcurrentQueue<Action> MainThread = new ConcurrentQueue<Action>();
+        internal static readonly ConcurrentQueue<Action> MainThread = new ConcurrentQueue<Action>();
 
         public static IEnumerable<GameObject> SceneObjects => Scene.ToList();
 
@@ -63,9 +63,9 @@ namespace UnityEngine
             Triggers();
             Call(scripts, "Update");
             Call(scripts, "LateUpdate");
-            foreach (Object obj in ToDestroy.ToList())
+            foreach (GameObject go in ToDestroy.ToList())
             {
-                Remove(obj);
+                Remove(go);
             }
             ToDestroy.Clear();
             Input.SetFrame(new string[0], 0);
@@ -108,15 +108,9 @@ namespace UnityEngine
             }
         }
 
-        static void Remove(Object obj)
+        static void Remove(GameObject go)
         {
-            obj.destroyed = true;
-            if (obj is Component c)
-            {
-                c.gameObject.components.Remove(c);
-                return;
-            }
-            GameObject go = (GameObject)obj;
+            go.destroyed = true;
             go.components.ForEach(c => c.destroyed = true);
             foreach (Transform child in go.transform)
             {
@@ -521,11 +515,6 @@ namespace UnityEngine
         {
             return new Vector2(Mathf.Lerp(a.x, b.x, t), Mathf.Lerp(a.y, b.y, t));
         }
-
-        public override string ToString()
-        {
-            return $"({x:F2}, {y:F2})";
-        }
     }
 
     public struct Vector3
@@ -548,11 +537,6 @@ namespace UnityEngine
         public static Vector3 operator -(Vector3 a, Vector3 b)
         {
             return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
-        }
-
-        public static Vector3 operator *(Vector3 a, float d)
-        {
-            return new Vector3(a.x * d, a.y * d, a.z * d);
         }
 
         public static float Distance(Vector3 a, Vector3 b)
@@ -631,11 +615,6 @@ namespace UnityEngine
         {
             Quaternion r = q * new Quaternion(v.x, v.y, v.z, 0) * Inverse(q);
             return new Vector3(r.x, r.y, r.z);
-        }
-
-        public override string ToString()
-        {
-            return eulerAngles.ToString();
         }
     }
 
