@@ -14,7 +14,7 @@ namespace UnityEngine
     public static class Engine
     {
         internal static readonly List<GameObject> Scene = new List<GameObject>();
-        static readonly List<Object> ToDestroy = new List<Object>();
+        internal static readonly List<GameObject> ToDestroy = new List<GameObject>();
         static HashSet<(Collider, Collider)> Touching = new HashSet<(Collider, Collider)>();
         // Work handed over from other threads (network messages), done at the start of the next frame.
         internal static readonly ConcurrentQueue<Action> MainThread = new ConcurrentQueue<Action>();
@@ -39,11 +39,6 @@ namespace UnityEngine
             }
         }
 
-        internal static void Destroy(Object obj)
-        {
-            ToDestroy.Add(obj);
-        }
-
         public static void RunFrame()
         {
             while (MainThread.TryDequeue(out Action work))
@@ -63,7 +58,7 @@ namespace UnityEngine
             Triggers();
             Call(scripts, "Update");
             Call(scripts, "LateUpdate");
-            foreach (GameObject go in ToDestroy.ToList())
+            foreach (GameObject go in ToDestroy)
             {
                 Remove(go);
             }
@@ -73,7 +68,7 @@ namespace UnityEngine
 
         static bool Live(Component c)
         {
-            return !c.destroyed && c.gameObject.activeInHierarchy && (!(c is Behaviour b) || b.enabled);
+            return c.gameObject.activeInHierarchy && (!(c is Behaviour b) || b.enabled);
         }
 
         static void Call(List<MonoBehaviour> scripts, string method)
@@ -148,13 +143,12 @@ namespace UnityEngine
 
         static void Tell(Collider a, Collider b, string method)
         {
-            foreach (MonoBehaviour script in a.gameObject.components.OfType<MonoBehaviour>().ToList())
+            foreach ((Collider self, Collider other) in new[] { (a, b), (b, a) })
             {
-                Call(script, method, b);
-            }
-            foreach (MonoBehaviour script in b.gameObject.components.OfType<MonoBehaviour>().ToList())
-            {
-                Call(script, method, a);
+                foreach (MonoBehaviour script in self.gameObject.components.OfType<MonoBehaviour>().ToList())
+                {
+                    Call(script, method, other);
+                }
             }
         }
 
@@ -203,15 +197,6 @@ namespace UnityEngine
                     a.SetValue(Map(array.GetValue(i), copies), i);
                 }
                 return a;
-            }
-            if (value is IList list && value.GetType().IsGenericType)
-            {
-                IList l = (IList)Activator.CreateInstance(value.GetType());
-                foreach (object item in list)
-                {
-                    l.Add(Map(item, copies));
-                }
-                return l;
             }
             return value;
         }
@@ -285,7 +270,7 @@ namespace UnityEngine
         {
             if (obj)
             {
-                Engine.Destroy(obj);
+                Engine.ToDestroy.Add((GameObject)obj);
             }
         }
 
