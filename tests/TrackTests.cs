@@ -36,6 +36,16 @@ public class TrackTests : SceneTest
     }
 
     [Fact]
+    public void RandomTrackIsLaidWithNoRoomParentOrStartingRoomsAssigned()
+    {
+        Get<PreCalculate>("Precalculate").TheRoomParent = null;
+        Get<RoomBehavior>("StartingLine").AllStartingRooms = new Object[0];
+        string seed = AwaitSeed();
+        Assert.Equal("T0 " + string.Join(" ", LaidPieces()), seed);
+        AssertChained();
+    }
+
+    [Fact]
     public void SetMaxRoomsTakesANumberAndLeavesOtherText()
     {
         PreCalculate pre = Get<PreCalculate>("Precalculate");
@@ -61,6 +71,10 @@ public class TrackTests : SceneTest
         Assert.Equal("T0 T3 T4 T2 T7", AwaitSeed());
         AssertChained();
         Assert.False(Get<AllWayPoints>("Precalculate").CanSpawnCar);
+
+        Do("type SeedField T0 T1 T2", "button ManualSeed", "frames 5");
+        Assert.Equal(new[] { "T1", "T2" }, LaidPieces());
+        Assert.Equal("", Get<InputField>("SeedResults").text);
     }
 
     [Fact]

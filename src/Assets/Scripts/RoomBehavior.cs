@@ -90,8 +90,8 @@ public class RoomBehavior : ModBehaviour
             RoomOption = (PreCalculate)(FindObjectOfType(typeof(PreCalculate)));
         }
         for (int i = 0;
-          i < (AllStraightRooms.Length + AllLeftTurns.Length +
-               AllRightTurns.Length + AllFinishRooms.Length + AllStartingRooms.Length)+ AllHillRoads.Length +
+          i <= (AllStraightRooms.Length + AllLeftTurns.Length +
+               AllRightTurns.Length + AllFinishRooms.Length)+ AllHillRoads.Length +
                AllHillLeftTurns.Length + AllHillRightTurns.Length;
           i++)
         {
@@ -106,12 +106,13 @@ public class RoomBehavior : ModBehaviour
         AllHillRightTurns.CopyTo(AllPieces, AllStraightRooms.Length + AllLeftTurns.Length + AllRightTurns.Length + AllHillRoads.Length + AllHillLeftTurns.Length);
         AllFinishRooms.CopyTo(AllPieces, AllStraightRooms.Length + AllLeftTurns.Length +
                                                 AllRightTurns.Length + AllHillRoads.Length + AllHillLeftTurns.Length + AllHillRightTurns.Length);
-        IndexRotation = (int)Mathf.Repeat(IndexRotation, AllPieces.Length - 1);
         IndexRotation++;
+        IndexRotation = (int)Mathf.Repeat(IndexRotation, AllPieces.Length);
         if (RoomOption.GenerateFromSeed)
         {
             CanSpawnRoom = false;
-            if (AllPieces[IndexRotation].GetComponent<ObjectID>().GOID == RoomOption.SeedArray[RoomOption.CurrSeedArrayIndex] &&
+            if (RoomOption.CurrSeedArrayIndex < RoomOption.SeedArray.Count &&
+                AllPieces[IndexRotation].GetComponent<ObjectID>().GOID == RoomOption.SeedArray[RoomOption.CurrSeedArrayIndex] &&
                 RoomOption.SpawnedRoomIds.Count != RoomOption.SeedArray.Count) //If the number that the index is currently at, is the same as the GOID of the object and doesn't reach the limit
             {
                 RoomOption.CurrSeedArrayIndex++;

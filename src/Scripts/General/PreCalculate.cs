@@ -105,7 +105,7 @@ public class PreCalculate : ModBehaviour
 		{
 			foreach(GameObject TP in TrackPieces)
 			{
-				 if(TP.GetComponent<ObjectID>().GOID == SeedArray[CurrSeedArrayIndex] && SeedArray[CurrSeedArrayIndex] != "T0")
+				 if(CurrSeedArrayIndex < SeedArray.Count && TP.GetComponent<ObjectID>().GOID == SeedArray[CurrSeedArrayIndex] && SeedArray[CurrSeedArrayIndex] != "T0")
 				{
 					PreviousSpawnedRoom = CurrentSpawnedRoom;
 					CurrentSpawnedRoom = Instantiate(TP, PreviousSpawnedRoom.transform.Find("SnapPoint").position, PreviousSpawnedRoom.transform.Find("SnapPoint").rotation) as GameObject;
@@ -147,6 +147,10 @@ public class PreCalculate : ModBehaviour
 		TheClient.OutgoingSeed = Seed;
 
 
+		if(TheRoomParent == null)
+        {
+			TheRoomParent = GameObject.Find("RoomParent");
+        }
         if (Input.GetKey("left shift") && Input.GetKeyDown("r") && GeneratedSeed || FailTimer > 1f)
         {
 			CurrMaxRooms = MaxRooms + 2;
@@ -180,10 +184,6 @@ public class PreCalculate : ModBehaviour
 		SeedArray = SeedInput.Split(' ').ToList();
         GeneratedSeedArray = Seed.Split(' ');
 
-		if(TheRoomParent == null)
-        {
-			TheRoomParent = GameObject.Find("RoomParent");
-        }
 		{			
 			if(GeneratedSeed == false)
             {
