@@ -116,7 +116,7 @@ public class RoomBehavior : ModBehaviour
                 RoomOption.SpawnedRoomIds.Count != RoomOption.SeedArray.Count) //If the number that the index is currently at, is the same as the GOID of the object and doesn't reach the limit
             {
                 RoomOption.CurrSeedArrayIndex++;
-                SpawnedRoom = (GameObject)Instantiate(AllPieces[IndexRotation],
+                SpawnedRoom = Instantiate(AllPieces[IndexRotation],
                     SnapPoint.transform.position,
                     SnapPoint.transform.rotation);
                 GetComponent<RoomBehavior>().enabled = false;

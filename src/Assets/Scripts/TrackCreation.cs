@@ -42,7 +42,7 @@ public class TrackCreation : ModBehaviour
         {
             Destroy(child.gameObject);
         }
-        SpawnedBlocks.Add(Instantiate(StartBlock, Vector3.zero, Quaternion.identity) as GameObject);
+        SpawnedBlocks.Add(Instantiate(StartBlock, Vector3.zero, Quaternion.identity));
         SpawnedBlocks[0].GetComponent<RoomBehavior>().enabled = false;
         SpawnedBlocks[0].GetComponent<CityStartingWaypoints>().enabled = false;
         SpawnedBlocks[0].transform.SetParent(GameObject.Find("RoomParent").transform);
@@ -50,7 +50,7 @@ public class TrackCreation : ModBehaviour
         Destroy(PreviewBlock);
         PreviewBlock = null;
         PreviewBlock = Instantiate(EveryBlock[0], SpawnedBlocks[SpawnedBlocks.Count - 1].transform.Find("SnapPoint").transform.position,
-            SpawnedBlocks[SpawnedBlocks.Count - 1].transform.Find("SnapPoint").transform.rotation) as GameObject;
+            SpawnedBlocks[SpawnedBlocks.Count - 1].transform.Find("SnapPoint").transform.rotation);
         PreviewBlock.GetComponent<RoomBehavior>().enabled = false;
     }
     void Start()
@@ -73,7 +73,7 @@ public class TrackCreation : ModBehaviour
         {
             Destroy(child.gameObject);
         }
-        SpawnedBlocks.Add(Instantiate(StartBlock, Vector3.zero, Quaternion.identity) as GameObject);
+        SpawnedBlocks.Add(Instantiate(StartBlock, Vector3.zero, Quaternion.identity));
         SpawnedBlocks[0].GetComponent<RoomBehavior>().enabled = false;
         SpawnedBlocks[0].GetComponent<CityStartingWaypoints>().enabled = false;
         SpawnedBlocks[0].transform.SetParent(GameObject.Find("RoomParent").transform);
@@ -81,7 +81,7 @@ public class TrackCreation : ModBehaviour
         Destroy(PreviewBlock);
         PreviewBlock = null;
         PreviewBlock = Instantiate(EveryBlock[0], SpawnedBlocks[SpawnedBlocks.Count - 1].transform.Find("SnapPoint").transform.position,
-            SpawnedBlocks[SpawnedBlocks.Count - 1].transform.Find("SnapPoint").transform.rotation) as GameObject;
+            SpawnedBlocks[SpawnedBlocks.Count - 1].transform.Find("SnapPoint").transform.rotation);
         PreviewBlock.GetComponent<RoomBehavior>().enabled = false;
     }
     private void LateUpdate()
@@ -114,7 +114,7 @@ public class TrackCreation : ModBehaviour
                 BlockIndex = EveryBlock.Length - 1;
             }
             PreviewBlock = Instantiate(EveryBlock[BlockIndex], SpawnedBlocks[SpawnedBlocks.Count - 1].transform.Find("SnapPoint").transform.position,
-                SpawnedBlocks[SpawnedBlocks.Count - 1].transform.Find("SnapPoint").transform.rotation) as GameObject;
+                SpawnedBlocks[SpawnedBlocks.Count - 1].transform.Find("SnapPoint").transform.rotation);
             if (PreviewBlock.GetComponent<RoomBehavior>() != null)
             {
                 PreviewBlock.GetComponent<RoomBehavior>().enabled = false;
@@ -134,13 +134,13 @@ public class TrackCreation : ModBehaviour
                 BlockIndex = 0;
             }
             PreviewBlock = Instantiate(EveryBlock[BlockIndex], SpawnedBlocks[SpawnedBlocks.Count - 1].transform.Find("SnapPoint").transform.position,
-                SpawnedBlocks[SpawnedBlocks.Count - 1].transform.Find("SnapPoint").transform.rotation) as GameObject;
+                SpawnedBlocks[SpawnedBlocks.Count - 1].transform.Find("SnapPoint").transform.rotation);
             PreviewBlock.GetComponent<RoomBehavior>().enabled = false;
         }
         if (Input.GetMouseButtonDown(0) && Input.GetKey(KeyCode.LeftControl) && SpawnedBlocks[SpawnedBlocks.Count - 1].GetComponent<FinishID>() == false)
         {
             SpawnedBlocks.Add(Instantiate(PreviewBlock, SpawnedBlocks[SpawnedBlocks.Count - 1].transform.Find("SnapPoint").transform.position,
-                SpawnedBlocks[SpawnedBlocks.Count - 1].transform.Find("SnapPoint").transform.rotation) as GameObject);
+                SpawnedBlocks[SpawnedBlocks.Count - 1].transform.Find("SnapPoint").transform.rotation));
             SpawnedBlocks[SpawnedBlocks.Count - 1].transform.SetParent(GameObject.Find("RoomParent").transform);
             Seed.Add(" ");
             Seed[Seed.Count - 1] = Seed[Seed.Count - 2] + SpawnedBlocks[SpawnedBlocks.Count - 1].GetComponent<ObjectID>().GOID + " ";

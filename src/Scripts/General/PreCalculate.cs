@@ -78,7 +78,7 @@ public class PreCalculate : ModBehaviour
         }
 		FinishBlock = null;
 		StartingRoom.GetComponent<RoomBehavior>().enabled = false;
-		StartingRoom = Instantiate(TrackPieces[0], Vector3.zero, Quaternion.identity) as GameObject;
+		StartingRoom = Instantiate(TrackPieces[0], Vector3.zero, Quaternion.identity);
 		StartingRoom.GetComponent<RoomBehavior>().enabled = false;
 		CurrMaxRooms = SeedArray.Count;
 		PreviousSpawnedRoom = StartingRoom;
@@ -108,7 +108,7 @@ public class PreCalculate : ModBehaviour
 				 if(CurrSeedArrayIndex < SeedArray.Count && TP.GetComponent<ObjectID>().GOID == SeedArray[CurrSeedArrayIndex] && SeedArray[CurrSeedArrayIndex] != "T0")
 				{
 					PreviousSpawnedRoom = CurrentSpawnedRoom;
-					CurrentSpawnedRoom = Instantiate(TP, PreviousSpawnedRoom.transform.Find("SnapPoint").position, PreviousSpawnedRoom.transform.Find("SnapPoint").rotation) as GameObject;
+					CurrentSpawnedRoom = Instantiate(TP, PreviousSpawnedRoom.transform.Find("SnapPoint").position, PreviousSpawnedRoom.transform.Find("SnapPoint").rotation);
 					CurrentSpawnedRoom.GetComponent<RoomBehavior>().enabled = false;
 					CurrentSpawnedRoom.transform.SetParent(GameObject.Find("RoomParent").transform);
 					CurrSeedArrayIndex++;
