@@ -16,15 +16,15 @@ public class CreationEnabler : ModBehaviour
 
     public GameObject CreationObject;
 
-    private bool TCratorSwitch = false;
+    private bool TCreatorSwitch = false;
 
     public void CreationSwitch()
     {
-        TCratorSwitch = !TCratorSwitch;
+        TCreatorSwitch = !TCreatorSwitch;
     }
     void Update()
     {
-        if (TCratorSwitch)
+        if (TCreatorSwitch)
         {
             if (CreationObject.GetComponent<TrackCreation>().PreviewBlock != null)
             {

@@ -146,15 +146,15 @@ public class Client : ModBehaviour
 
     void OnMessageReceived(NetworkMessage netMessage)
     {
-        MyNetworkMessage TimeR = netMessage.ReadMessage<MyNetworkMessage>();
-        PublicTimer = TimeR.TimerValue;
-        if (TimeR.message.Contains("/R"))
+        MyNetworkMessage receivedMessage = netMessage.ReadMessage<MyNetworkMessage>();
+        PublicTimer = receivedMessage.TimerValue;
+        if (receivedMessage.message.Contains("/R"))
         {
             RecievedSeeds.Clear();
         }
-        if (TimeR.message.Contains("Seed:")) 
+        if (receivedMessage.message.Contains("Seed:")) 
         {
-            RecievedSeeds.Add(TimeR.message.Split(':')[1]);
+            RecievedSeeds.Add(receivedMessage.message.Split(':')[1]);
         }
     }
 }
